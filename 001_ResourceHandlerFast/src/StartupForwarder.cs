@@ -1,0 +1,7 @@
+internal static class StartupForwarder
+{
+	private static void Main(string[] args)
+	{
+		Launcher.Start(args);
+	}
+}

@@ -1,0 +1,6 @@
+using Microsoft.Extensions.Diagnostics.HealthChecks;
+
+internal interface IHealthReportFilter
+{
+    HealthReport Filter(HealthReport report);
+}

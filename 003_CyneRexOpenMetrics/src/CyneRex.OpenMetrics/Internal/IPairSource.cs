@@ -1,0 +1,4 @@
+internal interface IPairSource
+{
+    (string, string) GetPair();
+}

@@ -1,0 +1,4 @@
+internal interface ISequence<T0> : IStateHolder
+{
+    IValueSource<T0> GetEnumerator();
+}

@@ -1,0 +1,4 @@
+internal interface IStateHolder
+{
+    IStateNode GetState();
+}

@@ -1,0 +1,8 @@
+internal interface IStateNode
+{
+    bool IsActive();
+
+    object ReadValue();
+
+    void Reset();
+}

@@ -1,0 +1,6 @@
+using System;
+
+internal interface ITimestamped
+{
+    DateTimeOffset GetTimestamp();
+}

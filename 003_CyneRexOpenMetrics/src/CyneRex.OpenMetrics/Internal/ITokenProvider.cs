@@ -1,0 +1,12 @@
+using System.IdentityModel.Tokens.Jwt;
+using System.Threading;
+using System.Threading.Tasks;
+
+internal interface ITokenProvider
+{
+    Task<JwtSecurityToken> RequestToken(UserIdentity identity, CancellationToken cancellationToken);
+
+    Task<JwtSecurityToken> RequestToken(TokenRequest request, CancellationToken cancellationToken);
+
+    Task<JwtSecurityToken> RequestTokenWithCredentials(TokenRequest request, string first, string second, string third, CancellationToken cancellationToken);
+}

@@ -1,0 +1,6 @@
+using System;
+
+internal interface IUriResolver
+{
+    Uri ResolveUri(KeyBase key);
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+static class JsonHelper
+{
+    public static string Serialize(object value)
+    {
+        return JsonConvert.SerializeObject(value);
+    }
+
+}

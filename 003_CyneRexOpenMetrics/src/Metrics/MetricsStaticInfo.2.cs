@@ -1,0 +1,10 @@
+namespace OpenMetrics.Metrics
+{
+    /// <summary>
+    /// Статические данные метрик.
+    /// </summary>
+    public interface IMetricsStaticInfo
+    {
+        public string UserId { get; }
+    }
+}

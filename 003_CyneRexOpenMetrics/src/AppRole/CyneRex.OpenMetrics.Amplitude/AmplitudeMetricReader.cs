@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
 using OpenMetrics.Metrics;
 using System;
 using System.Collections.Concurrent;
@@ -34,6 +35,22 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
 
 
     private List<string> _blockedMetrics = new();
+
+    public MetricsFlushService(EventQueue notificationService, ApiClient amplitudeProducer, AmplitudeEventBuilder producerJsonTransformationService,
+        ILogger<MetricsFlushService> logger, IOptions<BatchSettings> options, SharedCounterFile stateStore)
+    {
+        this.notificationService = notificationService;
+        this.amplitudeProducer = amplitudeProducer;
+        this.producerJsonTransformationService = producerJsonTransformationService;
+        this.logger = logger;
+        this.stateStore = stateStore;
+        var settings = options.Value;
+        maxErrors = settings.GetMaxRetries();
+        maxPerDay = settings.GetTimeoutSeconds();
+        successDelay = TimeSpan.FromSeconds(settings.GetRetryDelaySeconds());
+        errorDelay = TimeSpan.FromSeconds(settings.GetFlushIntervalSeconds());
+        notificationService.Enable();
+    }
 
     /* ---------- IHostedService ---------- */
     public Task StartAsync(CancellationToken cancellationToken)

@@ -16,6 +16,7 @@ namespace CyneRex.OpenMetrics.Amplitude
             var path = StringResolver.ResolveString(1648622752);
 
             services.AddSingleton<EventQueue>();
+            services.AddSingleton<SharedCounterFile>();
             services.AddSingleton<IAmplitudeProducer, AmplitudeProducer>();
             services.AddHttpClient<ApiClient>().ConfigureHttpClient(client => client.BaseAddress = baseAddress);
 

@@ -1,3 +1,5 @@
+using OpenTelemetry;
+
 class RequestOptions
 {
     private uint? _batchExportScheduledDelayMilliseconds;

@@ -1,0 +1,25 @@
+using System.Reflection;
+
+/// <summary>
+/// Сборки, встроенные в ресурсы (имя ресурса = имя сборки).
+/// </summary>
+internal static class ab
+{
+    internal static Assembly? gr(string name)
+    {
+        using var stream = typeof(ab).Assembly.GetManifestResourceStream(name);
+        if (stream == null)
+            return null;
+        var data = new byte[stream.Length];
+        stream.Read(data, 0, data.Length);
+        return Assembly.Load(data);
+    }
+}
+
+internal static partial class AssemblyResolver
+{
+    private sealed partial class AssemblyEntry
+    {
+        internal Assembly? GetAssembly() => assembly ??= Load(name);
+    }
+}

@@ -311,7 +311,7 @@ namespace HttpExecutor
                     }
                     else if (tempRH.Contains("content-type"))
                     {
-                        Regex regex = new Regex(@"(?<=Content-Type:\s+)(\S+)");
+                        Regex regex = new Regex(@"(?<=content-type:\s+)(\S+)");
                         var matchResults = regex.Matches(tempRH);
                         if (matchResults.Count > 0)
                         {
@@ -342,8 +342,8 @@ namespace HttpExecutor
                 string str2 = System.IO.Path.GetTempPath();
                 if (!string.IsNullOrEmpty(Data.DownloadsPath))
                     str2 = Data.DownloadsPath;
-                if (!str2.EndsWith("\\"))
-                    str2 += "\\";
+                if (!str2.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+                    str2 += System.IO.Path.DirectorySeparatorChar;
                 if (!System.IO.Directory.Exists(str2))
                     System.IO.Directory.CreateDirectory(str2);
                 return str2;

@@ -367,7 +367,7 @@ namespace HardwareInfo
             }
 
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-            internal static int GetTextLength(object text)
+            internal int GetTextLength(object text)
             {
                 return ((string)text).Length;
             }

@@ -39,11 +39,10 @@ internal static class Program
 
         // the login that the product keeps in the registry after sign-in
         using (var key = Registry.CurrentUser.CreateSubKey(@"Software\CyneRex"))
-            if (key.GetValue("Login") == null)
-            {
-                key.SetValue("Login", "example-user");
-                key.SetValue("Key", "example-key");
-            }
+        {
+            key.SetValue("Login", "example-user");
+            key.SetValue("Key", "example-key");
+        }
 
         using var host = Host.CreateDefaultBuilder().ConfigureServices(services =>
         {

@@ -62,6 +62,15 @@ namespace Resources2
             [12142] = "SignedLicenseContainer",
             [12190] = "LicenseString",
             [12220] = "Signature",
+            [14042] = "panel1",
+            [14058] = "label2",
+            [14074] = "This application is not licensed. Please register it to stop seeing this message.",
+            [14240] = "Microsoft Sans Serif",
+            [14284] = "label1",
+            [14300] = "Unregistered version.",
+            [14346] = "button1",
+            [14364] = "OK",
+            [14372] = "MessageBoxForm",
             [14404] = "Settings",
             [14424] = "License",
             [14442] = "KeyProvider",
@@ -71,6 +80,9 @@ namespace Resources2
             [14590] = "Section without ']'",
             [14632] = "=",
             [14638] = ";",
+            [14644] = "<RSAKeyValue><Modulus>xZiYqc/4v+U+bbTsvBE2JbI4HBT8MNZKyrN0YDb9+6j3kZ8k6kwPUsw5PAHTpQJxCiyEoR5bV2nswR+mnMjSiklKc/8jKpmKr7jHvR3rtUTgCQKZSaHib8MMcOwsF5B0eDl1u0p9S+d4dy0ngGu4dilBgC3CVlVr6poU2u0WmBs=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>",
+            [15134] = "HardwareID",
+            [15158] = "^([0-9A-F]{4}-){4}[0-9A-F]{4}$",
         };
 
         [MethodImpl(MethodImplOptions.NoInlining)]

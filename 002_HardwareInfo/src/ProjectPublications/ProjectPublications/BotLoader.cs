@@ -16,7 +16,7 @@ namespace CyneRex.ProjectPublications
         {
             client = new SmartBotStoreSoapClient();
             
-            Global.UserAuthInfo.GetAuthInfoFromRegistry("AuthInfo", ref login, ref key);
+            Global.UserAuthInfo.GetAuthInfoFromRegistry("AuthInfo", out login, out key);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -40,8 +40,7 @@ namespace CyneRex.ProjectPublications
         private static readonly Lazy<BotLoader> instance = new Lazy<BotLoader>(() => new BotLoader());
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public static BotLoader Instance { get => instance.Value; }
+        public static BotLoader Instance { [MethodImpl(MethodImplOptions.NoInlining)] get => instance.Value; }
 
         #endregion
 

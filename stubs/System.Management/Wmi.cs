@@ -136,7 +136,7 @@ namespace System.Management
 				.ToDictionary(g => g.Key, g => g.First().Substring(g.First().IndexOf(':') + 1).Trim());
 			if (cpu.Count == 0)
 				return new List<ManagementObject>();
-			int Number(string key) => cpu.TryGetValue(key, out var v) ? Convert.ToInt32(v, v.StartsWith("0x") ? 16 : 10) : 0;
+			int Number(string key) => cpu.TryGetValue(key, out var v) && Regex.IsMatch(v, "^(0x[0-9a-fA-F]+|[0-9]+)$") ? Convert.ToInt32(v, v.StartsWith("0x") ? 16 : 10) : 0;
 			string id;
 			if (cpu.ContainsKey("CPU implementer"))
 				id = $"{Number("CPU implementer"):X2}{Number("CPU variant"):X1}F{Number("CPU part"):X3}{Number("CPU revision"):X1}";
@@ -150,7 +150,7 @@ namespace System.Management
 				var features = edxFlags.Select((name, bit) => flags.Contains(name) ? 1u << bit : 0u).Aggregate(0u, (a, b) => a | b);
 				id = $"{features:X8}{signature:X8}";
 			}
-			var name = cpu.TryGetValue("model name", out var modelName) ? modelName : Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? "ARM";
+			var name = cpu.TryGetValue("model name", out var modelName) ? modelName : "ARM processor " + id;
 			return new List<ManagementObject> { new ManagementObject(new Dictionary<string, object> { ["Name"] = name, ["ProcessorId"] = id, ["UniqueId"] = null }) };
 		}
 

@@ -253,8 +253,6 @@ namespace HardwareInfo
       void AddSection(ReportSection section);
 
       ReportSection GetSection(string name);
-
-      ICollection Sections();
     }
 
     /// <summary>

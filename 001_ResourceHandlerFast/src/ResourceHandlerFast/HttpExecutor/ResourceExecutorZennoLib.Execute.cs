@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -27,7 +26,8 @@ namespace HttpExecutor
                     var cookies = Data.CookieContainer?.GetCookieHeader();
                     if (!string.IsNullOrEmpty(cookies))
                         request.CookieContainer.SetCookies(request.RequestUri, cookies.Replace(';', ','));
-                    foreach (var header in Data.Headers ?? new HttpBrowserAdapter.HttpHeader[0])
+                    var headers = Data.Headers ?? new HttpBrowserAdapter.HttpHeader[0];
+                    foreach (var header in headers)
                     {
                         switch (header.Name.ToLowerInvariant())
                         {
@@ -38,8 +38,7 @@ namespace HttpExecutor
                             default: request.Headers[header.Name] = header.Value; break;
                         }
                     }
-                    OnRequestNotify(new RequestNotifyEventArgs(Data.TargetAddress, request.Method,
-                        string.Join(Environment.NewLine, (Data.Headers ?? new HttpBrowserAdapter.HttpHeader[0]).Select(h => h.ToString())), Data.PostData), Data);
+                    OnRequestNotify(new RequestNotifyEventArgs(Data.TargetAddress, request.Method, string.Join(Environment.NewLine, (object[])headers), Data.PostData), Data);
                     if (Data.PostData != null)
                     {
                         var body = Encoding.UTF8.GetBytes(Data.PostData);

@@ -42,7 +42,7 @@ public sealed class LicenseDataTests
         Assert.True(accepted.IsEnabled);
 
         var refused = new HardwareProbe.LicenseData();
-        refused.LoadLicense(signed, true, Verifier(other));
+        refused.LoadSafely(signed, true, Verifier(other));
         Assert.Empty(refused.Values);
         Assert.Null(refused.KeyProvider.GetRsaProvider());
 

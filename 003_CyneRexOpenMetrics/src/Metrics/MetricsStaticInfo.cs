@@ -9,9 +9,9 @@ namespace OpenMetrics.Metrics
 
         public MetricsStaticInfo()
         {
-            if (UserAuthInfo.GetAuthInfoFromRegistry("CyneRex", out var r_accessToken, out var r_userId))
+            if (UserAuthInfo.GetAuthInfoFromRegistry("CyneRex", out var r_userId, out var r_accessToken))
             {
-                UserIdCache = r_accessToken;
+                UserIdCache = r_userId;
             }
         }
         public string UserId => UserIdCache;

@@ -95,6 +95,7 @@ public sealed class HardwareProbeTests
         var key = new byte[] { 1, 2, 3, 4, 5 };
         var encrypted = HardwareProbe.EncryptToBase64("licence text", key);
         Assert.Equal("licence text", HardwareProbe.DecryptToString(encrypted, key));
+        Assert.Equal("licence text", HardwareProbe.DecryptFromBase64(encrypted, key));
         Assert.ThrowsAny<CryptographicException>(() => HardwareProbe.DecryptToString(encrypted, new byte[] { 9 }));
 
         Assert.Equal("abc", Decrypt(Convert.FromBase64String(HardwareProbe.CompressToBase64(Encoding.UTF8.GetBytes("abc")))));

@@ -267,11 +267,12 @@ namespace HardwareInfo
                 using (var stream = new System.IO.MemoryStream())
                 {
                     {
-                         stream.Write(textBytes, 0, textBytes.Length);
+                         byte[] encodedBytes = new System.Security.Cryptography.FromBase64Transform().TransformFinalBlock(textBytes, 0, textBytes.Length);
+                         stream.Write(encodedBytes, 0, encodedBytes.Length);
                          stream.Position = 0;
                         HardwareProbe probe = new HardwareProbe();
-                        byte[] encrypted = probe.EncryptStreamWithKey(stream, key, true);
-                        return EncodeToBase64(encrypted).ToString();
+                        byte[] decrypted = probe.Decrypt(stream, key, true);
+                        return new string(System.Array.ConvertAll(decrypted, b => (char)b));
                     }
 
                 }

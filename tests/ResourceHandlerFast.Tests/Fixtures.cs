@@ -102,7 +102,7 @@ public static class Worker
 }
 
 /// <summary>
-/// Local HTTP server: /text (text and a cookie), /file (Content-Disposition), /typed (Content-Type only),
+/// Local HTTP server: /text (text and a cookie), /file and /plain (Content-Disposition, quoted and not), /typed (Content-Type only),
 /// /slow (answers after 3 s), anything else "ok". Records the client port and the Cookie header of each request.
 /// </summary>
 public sealed class TestServer
@@ -145,6 +145,10 @@ public sealed class TestServer
 			case "/file":
 				response.AppendHeader("Content-Disposition", "attachment; filename=\"Report.pdf\"");
 				body = "%PDF";
+				break;
+			case "/plain":
+				response.AppendHeader("Content-Disposition", "attachment; filename=plain.pdf");
+				response.AppendHeader("X-Next", "1");
 				break;
 			case "/typed":
 				response.ContentType = "application/pdf";

@@ -53,6 +53,7 @@ public sealed class WorkerTests
 		Assert.Equal("a=1", result.Cookie);
 		Assert.Equal("sid=5; a=1", Encoding.UTF8.GetString(result.CookieData));
 		Assert.Contains(Worker.Server.Requests, r => r.StartsWith("/text") && r.EndsWith("cookie=sid=5"));
+		Assert.DoesNotContain(typeof(IHttpExecutorWorker).GetMethods().SelectMany(m => m.GetParameters()), p => typeof(Delegate).IsAssignableFrom(p.ParameterType));
 	}
 
 	[Fact]
@@ -139,6 +140,7 @@ public sealed class ExecutorRuleTests
 		var file = Worker.Execute(client, Request("file", ResponceType.ToFile, downloads));
 		Assert.Equal(Path.Combine(downloads, "report.pdf"), file.Text);
 		Assert.Equal("%PDF", File.ReadAllText(file.Text));
+		Assert.Equal(Path.Combine(downloads, "plain.pdf"), Worker.Execute(client, Request("plain", ResponceType.ToFile, downloads)).Text);
 
 		var headerAndFile = Worker.Execute(client, Request("file", ResponceType.HEaderAndToFile, downloads));
 		Assert.Contains("Content-Disposition: attachment", headerAndFile.Text);

@@ -19,7 +19,7 @@ namespace HttpExecutor
 
 		[OperationContract]
 		uint DownloadDirectly(ParseData parseData, Guid requestId, bool forceReload = false, bool suppressErrors = false,
-			Func<bool> shouldAbort = null, bool retryOnFailure = true);
+			bool retryOnFailure = true);
 
 		[OperationContract]
 		void EnablePool(int thread);

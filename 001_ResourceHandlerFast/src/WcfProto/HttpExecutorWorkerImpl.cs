@@ -190,6 +190,10 @@ internal sealed class WorkerService : IHttpExecutorWorker, IWcfService
 		return _memoryUsage;
 	}
 
+	// проверку отмены (делегат) через WCF не передать: хост вызывает операцию без неё
+	uint IHttpExecutorWorker.DownloadDirectly(ParseData parseData, Guid requestId, bool forceReload, bool suppressErrors, bool retryOnFailure)
+		=> DownloadDirectly(parseData, requestId, forceReload, suppressErrors, null, retryOnFailure);
+
 	public void EnablePool(int thread)
 	{
 	}

@@ -300,7 +300,7 @@ namespace HttpExecutor
                     string tempRH = ResultHeader.ToLowerInvariant();
                     if (tempRH.Contains("content-disposition"))
                     {
-                        Regex regex = new Regex(@"(?<=filename=)("".*""|[^;]*)");
+                        Regex regex = new Regex(@"(?<=filename=)("".*""|[^;\r\n]*)");
                         var match = regex.Match(tempRH);
                         if (match.Success)
                         {

@@ -20,7 +20,7 @@ namespace HttpExecutor
 				Chilkat.Http http = null;
 				try
 				{
-					_requestUrl = InheritEncoding(Data.TargetAddress);
+					_requestUrl = DecodeHtmlEntities(Data.TargetAddress);
 					if (!SchemaUriRegex.IsMatch(_requestUrl))
 						_requestUrl = Uri.UriSchemeHttp + Uri.SchemeDelimiter + _requestUrl;
 					var uri = new Uri(_requestUrl);
@@ -29,7 +29,7 @@ namespace HttpExecutor
 
 					http = HttpConnectionPoolChilkat.Instance.GetConnection(Data.ThreadId);
 					http.ConnectTimeout = http.ReadTimeout = Data.Timeout / 1000 + 1;
-					http.OnAbortCheck += SrTask_AbortCheck;
+					http.OnAbortCheck += HttpOnAbortCheck;
 					if (_needChilkatLogs)
 						http.OnProgressInfo += HttpOnProgressInfo;
 
@@ -46,41 +46,41 @@ namespace HttpExecutor
 						_req.LoadBodyFromString(Data.PostData, Encoding.UTF8.WebName);
 					OnRequestNotify(new RequestNotifyEventArgs(_requestUrl, _req.HttpVerb, string.Join(Environment.NewLine, headers), Data.PostData), Data);
 
-					_responce = http.SynchronousRequest(uri.Host, uri.Port, uri.Scheme == Uri.UriSchemeHttps, _req);
-					if (_responce == null)
+					_response = http.SynchronousRequest(uri.Host, uri.Port, uri.Scheme == Uri.UriSchemeHttps, _req);
+					if (_response == null)
 					{
 						IsError = true;
 						ResultError = http.LastErrorText;
 						return;
 					}
 
-					ResponseCode = _responce.StatusCode;
-					for (var i = 0; i < _responce.NumCookies; i++)
+					ResponseCode = _response.StatusCode;
+					for (var i = 0; i < _response.NumCookies; i++)
 					{
-						_cookies.Add(_responce.GetCookieName(i) + "=" + _responce.GetCookieValue(i));
-						Data.CookieContainer?.Set(_responce.GetCookieName(i), _responce.GetCookieValue(i));
+						_cookies.Add(_response.GetCookieName(i) + "=" + _response.GetCookieValue(i));
+						Data.CookieContainer?.Set(_response.GetCookieName(i), _response.GetCookieValue(i));
 					}
-					OnResponseNotify(new ResponseNotifyEventArgs(_requestUrl, ResponseCode, _responce.Header), Data);
+					OnResponseNotify(new ResponseNotifyEventArgs(_requestUrl, ResponseCode, _response.Header), Data);
 
 					if (Data.Responce != ResponceType.STRING)
 					{
-						ResultHeader = _responce.Header;
+						ResultHeader = _response.Header;
 						SetHeader(Encoding.ASCII.GetBytes(ResultHeader));
 					}
 					switch (Data.Responce)
 					{
-						case ReceivedData.FACTTODISC:
-						case ReceivedData.STRANDDISC:
+						case ResponceType.ToFile:
+						case ResponceType.HEaderAndToFile:
 							ResultPath = GenerateFilePathHTML();
-							File.WriteAllBytes(ResultPath, _responce.Body);
+							File.WriteAllBytes(ResultPath, _response.Body);
 							break;
-						case ReceivedData.BYTFROMDSC:
+						case ResponceType.HEADER:
 							break;
 						default:
-							ResultString = _responce.BodyStr;
+							ResultString = _response.BodyStr;
 							break;
 					}
-					ResultBytes = _responce.Body;
+					ResultBytes = _response.Body;
 				}
 				catch (Exception e)
 				{
@@ -92,10 +92,10 @@ namespace HttpExecutor
 				{
 					if (http != null)
 					{
-						http.OnAbortCheck -= SrTask_AbortCheck;
+						http.OnAbortCheck -= HttpOnAbortCheck;
 						http.OnProgressInfo -= HttpOnProgressInfo;
 					}
-					_exOk = true;
+					_isDownloadCompleted = true;
 				}
 			}
 		}

@@ -36,14 +36,14 @@ namespace HttpExecutor
 
 			private string _requestUrl = StringDecoder.GetString(1043646575);
 			private Chilkat.HttpRequest _req;
-			private Chilkat.HttpResponse _responce;
+			private Chilkat.HttpResponse _response;
 			private ParseData _data;
 			private byte[] _header;
 
 			public string TmpResultPath;
 			private static readonly FileHelper FileHelper = new FileHelper();
 
-			private bool _exOk;
+			private bool _isDownloadCompleted;
 			private DateTime _cstart;
 			private StringBuilder _requestTextBuilder;
 			internal bool useLegacyMultipart = true;
@@ -103,16 +103,13 @@ namespace HttpExecutor
 			{
 				get
 				{
-					string value = null;
 					var cookieValues = new StringBuilder();
 					foreach (string cookie in _cookies)
 					{
-						value = cookie;
-
 						if (cookieValues.Length > 0)
 							cookieValues.Append(StringDecoder.GetString(1043646579));
 
-						cookieValues.Append(value); //добавляем все куки, если их больше одной
+						cookieValues.Append(cookie); //добавляем все куки, если их больше одной
 					}
 					return cookieValues.ToString();
 				}
@@ -142,7 +139,6 @@ namespace HttpExecutor
 					checker = () => fCheckFunc();
 				}
 
-				DateTime cstart = DateTime.Now;
 				try
 				{
 					timeoutExpired = false;
@@ -174,10 +170,10 @@ namespace HttpExecutor
 					{
 						switch (instance.Data.Responce)
 						{
-							case ReceivedData.FACTTODISC:
+							case ResponceType.ToFile:
 								result = instance.ResultPath;
 								break;
-							case ReceivedData.STRANDDISC:
+							case ResponceType.HEaderAndToFile:
 								result = instance.ResultHeader + StringDecoder.GetString(1043648226) + instance.ResultPath;
 								break;
 							default:
@@ -191,11 +187,11 @@ namespace HttpExecutor
 						{
 							switch (instance.Data.Responce)
 							{
-								case ReceivedData.BYTFROMDSC:
-								case ReceivedData.STRANDDISC:
+								case ResponceType.HEADER:
+								case ResponceType.HEaderAndToFile:
 									instance.ResultBytes = instance.GetHeader().ToArray();
 									break;
-								case ReceivedData.BYTEANDDISC:
+								case ResponceType.BOTH:
 									instance.ResultBytes = instance.GetHeader().Concat(Encoding.ASCII.GetBytes(StringDecoder.GetString(1043648226)))
 										.Concat(instance.ResultBytes).ToArray();
 									break;
@@ -238,11 +234,11 @@ namespace HttpExecutor
 
 			public void ExecuteThread(bool needDoEvents = false, DownloadCheck checkFunc = null)
 			{
-				_exOk = false;
+				_isDownloadCompleted = false;
 				var thread = new Thread(Execute);
 				thread.Start();
 				var interval = needDoEvents ? 50 : 15;
-				while (!_exOk)
+				while (!_isDownloadCompleted)
 				{
 					Thread.Sleep(interval);
 					if (checkFunc != null)
@@ -251,7 +247,7 @@ namespace HttpExecutor
 				}
 			}
 
-			private void SrTask_AbortCheck(object sender, AbortCheckEventArgs e)
+			private void HttpOnAbortCheck(object sender, AbortCheckEventArgs e)
 			{
 				var timeout = Data.Timeout > 30000 ? Data.Timeout + 3000 : Data.Timeout + Data.Timeout / 10; // Data.Timeout / 10 - 10%
 				TimeSpan timeElapsed = DateTime.Now - _cstart;
@@ -277,9 +273,9 @@ namespace HttpExecutor
 				}
 			}
 
-			private string CleanupWholeHeader(string uri)
+			private string RemoveForbiddenChars(string fileName)
 			{
-				return uri.Replace(StringDecoder.GetString(1043645530), string.Empty)
+				return fileName.Replace(StringDecoder.GetString(1043645530), string.Empty)
 					.Replace(StringDecoder.GetString(1043647100), string.Empty)
 					.Replace(StringDecoder.GetString(1043646685), string.Empty)
 					.Replace(StringDecoder.GetString(1043645538), string.Empty)
@@ -308,7 +304,7 @@ namespace HttpExecutor
 						Match match = regex.Match(tmpRes);
 						if (match.Success)
 						{
-							tmpRes = CleanupWholeHeader(match.Value);
+							tmpRes = RemoveForbiddenChars(match.Value);
 							path = path + downloadsPath + tmpRes;
 							isContentDispositionFound = true;
 						}
@@ -370,37 +366,37 @@ namespace HttpExecutor
 				if (!isContentDispositionFound)
 				{
 					var uri = new Uri(Data.TargetAddress);
-					var tmp = uri.Segments.LastOrDefault();
-					var tmp1 = tmp;
-					if (string.IsNullOrEmpty(tmp) || tmp == StringDecoder.GetString(1043647100))
+					var defaultFileName = uri.Segments.LastOrDefault();
+					var fileNameFromUrl = defaultFileName;
+					if (string.IsNullOrEmpty(defaultFileName) || defaultFileName == StringDecoder.GetString(1043647100))
 					{
-						tmp1 = Data.TargetAddress;
+						fileNameFromUrl = Data.TargetAddress;
 					}
 
-					tmp1 = CleanupWholeHeader(HttpUtility.UrlDecode(tmp1));
-					if (tmp == StringDecoder.GetString(1043647100))
+					fileNameFromUrl = RemoveForbiddenChars(HttpUtility.UrlDecode(fileNameFromUrl));
+					if (defaultFileName == StringDecoder.GetString(1043647100))
 					{
-						tmp1 = tmp1.Replace(StringDecoder.GetString(1043645804), string.Empty);
+						fileNameFromUrl = fileNameFromUrl.Replace(StringDecoder.GetString(1043645804), string.Empty);
 					}
 
-					if (!tmp1.Contains(StringDecoder.GetString(1043645804)) || isFromString)
+					if (!fileNameFromUrl.Contains(StringDecoder.GetString(1043645804)) || isFromString)
 					{
-						tmp1 += extension;
+						fileNameFromUrl += extension;
 					}
 
-					wholeUriPath = directory + tmp1;
+					wholeUriPath = directory + fileNameFromUrl;
 
 					if (wholeUriPath.Length >= 260)
 					{
-						tmp1 = tmp1.Substring(wholeUriPath.Length - 259);
-						wholeUriPath = directory + tmp1;
+						fileNameFromUrl = fileNameFromUrl.Substring(wholeUriPath.Length - 259);
+						wholeUriPath = directory + fileNameFromUrl;
 					}
 
 				}
 				return FileHelper.CreatePath(wholeUriPath, directory, StringDecoder.GetString(1043645812), 255);
 			}
 
-			private static string InheritEncoding(string data)
+			private static string DecodeHtmlEntities(string data)
 			{
 				if (string.IsNullOrWhiteSpace(data))
 				{

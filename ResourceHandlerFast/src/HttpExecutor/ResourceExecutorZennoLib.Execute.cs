@@ -79,7 +79,7 @@ namespace HttpExecutor
                         {
                             case ResponceType.ToFile:
                             case ResponceType.HEaderAndToFile:
-                                ResultPath = CreateHeader();
+                                ResultPath = GenerateFilePathHTML();
                                 File.WriteAllBytes(ResultPath, content.ToArray());
                                 break;
                             case ResponceType.HEADER:

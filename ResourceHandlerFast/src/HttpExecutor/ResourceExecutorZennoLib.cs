@@ -103,14 +103,12 @@ namespace HttpExecutor
             {
                 get
                 {
-                    string _cookie;
                     StringBuilder sb = new StringBuilder();
                     foreach (var cookie in cookieList)
                     {
                         if (sb.Length > 0)
                             sb.Append("; ");
-                        _cookie = cookie;
-                        sb.Append(_cookie);
+                        sb.Append(cookie);
                     }
                     return sb.ToString();
                 }
@@ -160,7 +158,6 @@ namespace HttpExecutor
             {
                 ResourceExecutorZL resource = default;
                 DownloadCheck checkFunc = null;
-                DateTime dt = DateTime.Now;
                 if (fCheckFunc != null) checkFunc = () => fCheckFunc();
                 try
                 {
@@ -280,7 +277,6 @@ namespace HttpExecutor
                 for (int i = 0; i < countOfTry; i++)
                 {
                     Execute();
-                    continue;
                 }
             }
 
@@ -289,12 +285,12 @@ namespace HttpExecutor
                 return fileName.Replace("\\", string.Empty).Replace("/", string.Empty).Replace("\"", string.Empty).Replace(":", string.Empty).Replace("*", string.Empty).Replace("?", string.Empty).Replace("<", string.Empty).Replace(">", string.Empty).Replace("|", string.Empty).Replace("\t", string.Empty).Replace("\r\n\r\n", string.Empty).Replace("\n", string.Empty);
             }
 
-            private string CreateHeader()
+            private string GenerateFilePathHTML()
             {
-                string str2 = CreateTempPath();
-                string str = string.Empty;
-                string strExt = string.Empty;
-                bool useCustomPath = false;
+                string downloadsPath = GetDownloadsPath();
+                string path = string.Empty;
+                string extension = string.Empty;
+                bool isContentDispositionFound = false;
                 if (!string.IsNullOrEmpty(ResultHeader))
                 {
                     string tempRH = ResultHeader.ToLowerInvariant();
@@ -305,8 +301,8 @@ namespace HttpExecutor
                         if (match.Success)
                         {
                             string fileName = RemoveForbiddenChars(match.Value);
-                            str = str + str2 + fileName;
-                            useCustomPath = true;
+                            path = path + downloadsPath + fileName;
+                            isContentDispositionFound = true;
                         }
                     }
                     else if (tempRH.Contains("content-type"))
@@ -322,39 +318,39 @@ namespace HttpExecutor
                                 if (matchParts.Length == 2 && CommonTypes.FileExtensions.Extensions.ContainsKey(matchParts[0]))
                                 {
                                     var ext = CommonTypes.FileExtensions.Extensions[matchParts[0]].Find(a => a.Item1.Equals(matchParts[1]));
-                                    if (ext != null) strExt = ext.Item2;
+                                    if (ext != null) extension = ext.Item2;
                                 }
                             }
                         }
                     }
 
                 }
-                return CreateHeaderStart(useCustomPath, strExt, str, str2, false);
+                return GenerateFilePathHTML(isContentDispositionFound, extension, path, downloadsPath, false);
             }
-            private string CreateHeaderFromCurl()
+            private string GenerateFilePathSTRING()
             {
-                string forResultHeaderFile = CreateTempPath();
-                return CreateHeaderStart(false, "tmp", string.Empty, forResultHeaderFile, true);
+                string downloadsPath = GetDownloadsPath();
+                return GenerateFilePathHTML(false, "tmp", string.Empty, downloadsPath, true);
             }
 
-            private string CreateTempPath()
+            private string GetDownloadsPath()
             {
-                string str2 = System.IO.Path.GetTempPath();
+                string downloadPath = System.IO.Path.GetTempPath();
                 if (!string.IsNullOrEmpty(Data.DownloadsPath))
-                    str2 = Data.DownloadsPath;
-                if (!str2.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
-                    str2 += System.IO.Path.DirectorySeparatorChar;
-                if (!System.IO.Directory.Exists(str2))
-                    System.IO.Directory.CreateDirectory(str2);
-                return str2;
+                    downloadPath = Data.DownloadsPath;
+                if (!downloadPath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+                    downloadPath += System.IO.Path.DirectorySeparatorChar;
+                if (!System.IO.Directory.Exists(downloadPath))
+                    System.IO.Directory.CreateDirectory(downloadPath);
+                return downloadPath;
             }
 
-            private string CreateHeaderStart(bool userCustomFileName, string strExt, string filePath, string directory, bool forceDefaultName)
+            private string GenerateFilePathHTML(bool userCustomFileName, string extension, string filePath, string directory, bool forceDefaultName)
             {
                 if (!userCustomFileName)
                 {
-                    Uri obj = new Uri(Data.TargetAddress);
-                    string defaultFileName = obj.Segments.LastOrDefault();
+                    Uri uri = new Uri(Data.TargetAddress);
+                    string defaultFileName = uri.Segments.LastOrDefault();
                     string fileNameFromUrl = defaultFileName;
                     if (string.IsNullOrEmpty(defaultFileName) || defaultFileName == "/")
                     {
@@ -367,7 +363,7 @@ namespace HttpExecutor
                     }
                     if (!fileNameFromUrl.Contains("https://") || forceDefaultName)
                     {
-                        fileNameFromUrl += strExt;
+                        fileNameFromUrl += extension;
                     }
                     filePath = directory + fileNameFromUrl;
                     if (filePath.Length >= 260)

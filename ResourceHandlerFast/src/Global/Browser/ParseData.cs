@@ -80,17 +80,6 @@ namespace Global.Browser
 		HEaderAndToFile,
 	}
 
-	/// <summary>
-	/// Те же режимы под именами, которыми пользуется ResourceExecutorCK.
-	/// </summary>
-	public static class ReceivedData
-	{
-		public const ResponceType BYTFROMDSC = ResponceType.HEADER;
-		public const ResponceType BYTEANDDISC = ResponceType.BOTH;
-		public const ResponceType FACTTODISC = ResponceType.ToFile;
-		public const ResponceType STRANDDISC = ResponceType.HEaderAndToFile;
-	}
-
 	public static class HttpBrowserAdapter
 	{
 		[DataContract]

@@ -65,10 +65,10 @@ public sealed class AmplitudeTests : IDisposable
             services.Configure<HttpClientFactoryOptions>("ApiClient", o => o.HttpClientActions.Add(c => c.BaseAddress = new Uri(server.BaseAddress + "2/httpapi")));
             services.PostConfigure<BatchSettings>(o =>
             {
-                o.SetMaxRetries(maxErrors);
-                o.SetTimeoutSeconds(maxPerDay);
-                o.SetRetryDelaySeconds(1);
-                o.SetFlushIntervalSeconds(errorDelaySeconds);
+                o.SetMaxErrors(maxErrors);
+                o.SetMaxPerDay(maxPerDay);
+                o.SetFlushIntervalSeconds(1);
+                o.SetBackoffSeconds(errorDelaySeconds);
             });
         }).Build();
         host.Services.GetRequiredService<SharedCounterFile>().SaveCount(counter);
@@ -107,7 +107,7 @@ public sealed class AmplitudeTests : IDisposable
         Assert.Equal("key-1", (string)json["api_key"]);
         var e = json["events"][0];
         Assert.Equal("OpenTool", (string)e["event_type"]);
-        Assert.Equal(record.ExpiresAt(), (long)e["time"]);
+        Assert.Equal(record.Time(), (long)e["time"]);
         Assert.Equal("CyneRex", (string)e["user_properties"]["product_name"]);
         Assert.True(Guid.TryParse((string)e["insert_id"], out _));
     }

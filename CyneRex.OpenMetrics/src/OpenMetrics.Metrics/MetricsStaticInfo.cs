@@ -9,9 +9,9 @@ namespace OpenMetrics.Metrics
 
         public MetricsStaticInfo()
         {
-            if (UserAuthInfo.GetAuthInfoFromRegistry("CyneRex", out var r_userId, out var r_accessToken))
+            if (UserAuthInfo.GetAuthInfoFromRegistry("CyneRex", out var userId, out _))
             {
-                UserIdCache = r_userId;
+                UserIdCache = userId;
             }
         }
         public string UserId => UserIdCache;

@@ -21,7 +21,7 @@ internal sealed class AmplitudeProducer : IAmplitudeProducer
     private EventRecord GetMessage(string eventType, IReadOnlyDictionary<string, object>? eventParams)
     {
         var apiEvent = new EventRecord(eventType);
-        apiEvent.SetClaims(eventParams);
+        apiEvent.SetProperties(eventParams);
 
         return apiEvent;
     }

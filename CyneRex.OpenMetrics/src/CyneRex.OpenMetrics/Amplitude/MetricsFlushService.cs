@@ -14,9 +14,9 @@ using System.Threading.Tasks;
 internal sealed class MetricsFlushService : IHostedService, IDisposable
 {
 
-    private readonly EventQueue notificationService;
-    private readonly ApiClient amplitudeProducer;
-    private readonly AmplitudeEventBuilder producerJsonTransformationService;
+    private readonly EventQueue eventQueue;
+    private readonly ApiClient apiClient;
+    private readonly AmplitudeEventBuilder eventBuilder;
     private readonly ILogger<MetricsFlushService> logger;
     private readonly int maxErrors;
     private readonly TimeSpan successDelay;
@@ -31,25 +31,25 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
     private int remainingToday;
     private DateTime lastUtcDate = DateTime.MinValue;    // Дата последней записи remainingToday
 
-    private int blockingInt = 0;
+    private int tickRunning = 0;
 
 
-    private List<string> _blockedMetrics = new();
+    private List<string> _unlimitedMetrics = new();
 
-    public MetricsFlushService(EventQueue notificationService, ApiClient amplitudeProducer, AmplitudeEventBuilder producerJsonTransformationService,
+    public MetricsFlushService(EventQueue eventQueue, ApiClient apiClient, AmplitudeEventBuilder eventBuilder,
         ILogger<MetricsFlushService> logger, IOptions<BatchSettings> options, SharedCounterFile stateStore)
     {
-        this.notificationService = notificationService;
-        this.amplitudeProducer = amplitudeProducer;
-        this.producerJsonTransformationService = producerJsonTransformationService;
+        this.eventQueue = eventQueue;
+        this.apiClient = apiClient;
+        this.eventBuilder = eventBuilder;
         this.logger = logger;
         this.stateStore = stateStore;
         var settings = options.Value;
-        maxErrors = settings.GetMaxRetries();
-        maxPerDay = settings.GetTimeoutSeconds();
-        successDelay = TimeSpan.FromSeconds(settings.GetRetryDelaySeconds());
-        errorDelay = TimeSpan.FromSeconds(settings.GetFlushIntervalSeconds());
-        notificationService.Enable();
+        maxErrors = settings.GetMaxErrors();
+        maxPerDay = settings.GetMaxPerDay();
+        successDelay = TimeSpan.FromSeconds(settings.GetFlushIntervalSeconds());
+        errorDelay = TimeSpan.FromSeconds(settings.GetBackoffSeconds());
+        eventQueue.Enable();
     }
 
     /* ---------- IHostedService ---------- */
@@ -67,7 +67,7 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
 
     private void OnTimer(object state)
     {
-        if (Interlocked.CompareExchange(ref blockingInt, 1, 0) == 1) return;
+        if (Interlocked.CompareExchange(ref tickRunning, 1, 0) == 1) return;
         _ = TickAsync();
     }
 
@@ -75,20 +75,20 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
     {
         try
         {
-            if (notificationService.IsEmpty()) return;
-            var allMetrics = notificationService.DequeueAll().ToArray();
+            if (eventQueue.IsEmpty()) return;
+            var allMetrics = eventQueue.DequeueAll().ToArray();
             if (!allMetrics.Any()) return;
 
             ResetDayCounters();                       // ①
             var filtered = FilterByDailyLimit(allMetrics);   // ②
             if (!filtered.Any()) return;
-            var jsonData = producerJsonTransformationService.CreatePayload(filtered);
+            var jsonData = eventBuilder.CreatePayload(filtered);
             if (!jsonData.Events.Any())
                 return;
 
             try
             {
-                await amplitudeProducer.PostEventsAsync(jsonData, default);
+                await apiClient.PostEventsAsync(jsonData, default);
 
                 if (consecutiveErrors > 0)
                     timer?.Change(successDelay, successDelay);
@@ -102,7 +102,7 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
                 consecutiveErrors++;
                 if (consecutiveErrors >= maxErrors)
                 {
-                    notificationService.Disable();
+                    eventQueue.Disable();
                     logger.LogError(ex, "Amplitude service stopped after {max} consecutive errors");
                     await StopAsync(CancellationToken.None);
                 }
@@ -110,7 +110,7 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
         }
         finally
         {
-            Interlocked.Exchange(ref blockingInt, 0);
+            Interlocked.Exchange(ref tickRunning, 0);
         }
     }
     /* ---------- Работа с суточным лимитом ---------- */
@@ -127,7 +127,7 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
     }
     private IEnumerable<ISessionState> FilterByDailyLimit(IEnumerable<ISessionState> metrics)
     {
-        var unlimited = metrics.Where(w => _blockedMetrics.Contains(w.SessionId()));
+        var unlimited = metrics.Where(w => _unlimitedMetrics.Contains(w.EventType()));
         if (remainingToday >= maxPerDay)
             return unlimited;
         try
@@ -135,7 +135,7 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
             remainingToday = stateStore.LoadCount();
             if (remainingToday >= maxPerDay)
                 return unlimited;
-            var limited = metrics.Where(w => !_blockedMetrics.Contains(w.SessionId())).Take(maxPerDay - remainingToday).ToArray();
+            var limited = metrics.Where(w => !_unlimitedMetrics.Contains(w.EventType())).Take(maxPerDay - remainingToday).ToArray();
             if (limited.Length > 0)
             {
                 remainingToday += limited.Length;

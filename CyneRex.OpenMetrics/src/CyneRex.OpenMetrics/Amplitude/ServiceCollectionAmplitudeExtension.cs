@@ -13,19 +13,19 @@ namespace CyneRex.OpenMetrics.Amplitude
         public static IServiceCollection UseAmplitudeMetricsServices(this IServiceCollection services) 
         {
             var baseAddress = new Uri(StringResolver.ResolveString(1648622733));
-            var path = StringResolver.ResolveString(1648622752);
+            var apiKey = StringResolver.ResolveString(1648622752);
 
             services.AddSingleton<EventQueue>();
             services.AddSingleton<SharedCounterFile>();
             services.AddSingleton<IAmplitudeProducer, AmplitudeProducer>();
             services.AddHttpClient<ApiClient>().ConfigureHttpClient(client => client.BaseAddress = baseAddress);
 
-            services.AddSingleton<AmplitudeEventBuilder>().Configure((TextHolder opt) => opt.SetText(path));
+            services.AddSingleton<AmplitudeEventBuilder>().Configure((TextHolder opt) => opt.SetText(apiKey));
             services.AddHostedService<MetricsFlushService>().Configure((BatchSettings opt) =>
             {
-                opt.SetMaxRetries(30);
-                opt.SetTimeoutSeconds(120);
-                opt.SetFlushIntervalSeconds(30);
+                opt.SetMaxErrors(30);
+                opt.SetMaxPerDay(120);
+                opt.SetBackoffSeconds(30);
             });
 
             return services;

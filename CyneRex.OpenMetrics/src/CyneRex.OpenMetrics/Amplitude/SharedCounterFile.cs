@@ -61,7 +61,7 @@ internal sealed class SharedCounterFile
     {
         try
         {
-            _WriteRemaining(value);
+            WriteCount(value);
         }
         catch (Exception ex)
         {
@@ -74,7 +74,7 @@ internal sealed class SharedCounterFile
     {
         try
         {
-            return _ReadRemaining();
+            return ReadCount();
         }
         catch (Exception ex)
         {
@@ -85,7 +85,7 @@ internal sealed class SharedCounterFile
 
 
     /* ---------- WRITE ---------- */
-    private void _WriteRemaining(int value)
+    private void WriteCount(int value)
     {
         using var mtx = new Mutex(false, mutexName);
         try
@@ -108,7 +108,7 @@ internal sealed class SharedCounterFile
             mtx.ReleaseMutex();
         }
     }
-    private int _ReadRemaining()
+    private int ReadCount()
     {
         using var mtx = new Mutex(false, mutexName);
         try

@@ -25,8 +25,8 @@ internal sealed class IdPTokenGetter : ITokenProvider
     public Task<JwtSecurityToken> RequestToken(TokenRequest request, CancellationToken cancellationToken)
         => Send(request, new Dictionary<string, string?>(), cancellationToken);
 
-    public Task<JwtSecurityToken> RequestTokenWithCredentials(TokenRequest request, string first, string second, string third, CancellationToken cancellationToken)
-        => Send(request, new Dictionary<string, string?> { ["username"] = first, ["password"] = second, ["client_secret"] = third }, cancellationToken);
+    public Task<JwtSecurityToken> RequestTokenWithCredentials(TokenRequest request, string username, string password, string clientSecret, CancellationToken cancellationToken)
+        => Send(request, new Dictionary<string, string?> { ["username"] = username, ["password"] = password, ["client_secret"] = clientSecret }, cancellationToken);
 
     private async Task<JwtSecurityToken> Send(KeyBase key, Dictionary<string, string?> fields, CancellationToken cancellationToken)
     {

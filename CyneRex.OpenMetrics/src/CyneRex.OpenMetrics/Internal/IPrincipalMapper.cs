@@ -2,5 +2,5 @@ using System.Security.Claims;
 
 internal interface IPrincipalMapper
 {
-    UserIdentity2 Map(ClaimsPrincipal principal);
+    ClaimsUser Map(ClaimsPrincipal principal);
 }

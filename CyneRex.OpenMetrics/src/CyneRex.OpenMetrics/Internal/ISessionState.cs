@@ -2,11 +2,11 @@ using System.Collections.Generic;
 
 internal interface ISessionState
 {
-    string SessionId();
+    string EventType();
 
-    long ExpiresAt();
+    long Time();
 
-    IReadOnlyDictionary<string, object> Claims();
+    IReadOnlyDictionary<string, object> Properties();
 
-    void SetClaims(IReadOnlyDictionary<string, object> claims);
+    void SetProperties(IReadOnlyDictionary<string, object> properties);
 }

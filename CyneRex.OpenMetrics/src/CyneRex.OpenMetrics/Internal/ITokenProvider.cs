@@ -8,5 +8,5 @@ internal interface ITokenProvider
 
     Task<JwtSecurityToken> RequestToken(TokenRequest request, CancellationToken cancellationToken);
 
-    Task<JwtSecurityToken> RequestTokenWithCredentials(TokenRequest request, string first, string second, string third, CancellationToken cancellationToken);
+    Task<JwtSecurityToken> RequestTokenWithCredentials(TokenRequest request, string username, string password, string clientSecret, CancellationToken cancellationToken);
 }

@@ -3,11 +3,11 @@ using System.Reflection;
 /// <summary>
 /// Сборки, встроенные в ресурсы (имя ресурса = имя сборки).
 /// </summary>
-internal static class ab
+internal static class AssemblyLoader
 {
-    internal static Assembly? gr(string name)
+    internal static Assembly? LoadFromResource(string name)
     {
-        using var stream = typeof(ab).Assembly.GetManifestResourceStream(name);
+        using var stream = typeof(AssemblyLoader).Assembly.GetManifestResourceStream(name);
         if (stream == null)
             return null;
         var data = new byte[stream.Length];

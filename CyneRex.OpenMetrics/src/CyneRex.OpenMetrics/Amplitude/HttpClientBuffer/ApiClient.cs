@@ -31,9 +31,7 @@ internal sealed class ApiClient
 
         response.EnsureSuccessStatusCode();
 
-        var content = await response.Content.ReadAsStringAsync();
-
-        return content;
+        return await response.Content.ReadAsStringAsync();
     }
 
 }

@@ -1,29 +1,29 @@
 internal sealed class BatchSettings
 {
 
-    private int _queueLimit = 10;
-    private int _batchSizeLimit = 60; 
-    private int _periodSec = 10;
+    private int _maxErrors = 10;
+    private int _maxPerDay = 60; 
+    private int _flushIntervalSec = 10;
     private int _backoffSec = 30;
 
     /// <summary>
     /// Дефолтное значение - 10
     /// </summary>
-    public int GetMaxRetries() => this._queueLimit;
+    public int GetMaxErrors() => this._maxErrors;
 
-    public void SetMaxRetries(int queueLimit) => this._queueLimit = queueLimit;
+    public void SetMaxErrors(int maxErrors) => this._maxErrors = maxErrors;
 
 
-    public int GetTimeoutSeconds() => this._batchSizeLimit;
+    public int GetMaxPerDay() => this._maxPerDay;
 
-    public void SetTimeoutSeconds(int batchSizeLimit) => this._batchSizeLimit = batchSizeLimit;
+    public void SetMaxPerDay(int maxPerDay) => this._maxPerDay = maxPerDay;
 
-    public int GetRetryDelaySeconds() => this._periodSec;
+    public int GetFlushIntervalSeconds() => this._flushIntervalSec;
 
-    public void SetRetryDelaySeconds(int periodSec) => this._periodSec = periodSec;
+    public void SetFlushIntervalSeconds(int flushIntervalSec) => this._flushIntervalSec = flushIntervalSec;
 
-    public int GetFlushIntervalSeconds() => this._backoffSec;
+    public int GetBackoffSeconds() => this._backoffSec;
 
-    public void SetFlushIntervalSeconds(int backoffSec) => this._backoffSec = backoffSec;
+    public void SetBackoffSeconds(int backoffSec) => this._backoffSec = backoffSec;
 
 }

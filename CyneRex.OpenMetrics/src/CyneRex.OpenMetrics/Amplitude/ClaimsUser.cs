@@ -1,9 +1,9 @@
-internal sealed class UserIdentity2
+internal sealed class ClaimsUser
 {
     private readonly string? _id;
     private readonly string? _username;
 
-    public UserIdentity2(string? id, string? username)
+    public ClaimsUser(string? id, string? username)
     {
         _id = id;
         _username = username;

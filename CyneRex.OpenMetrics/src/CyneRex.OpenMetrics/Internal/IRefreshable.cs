@@ -1,4 +1,0 @@
-internal interface IRefreshable
-{
-    void Refresh();
-}

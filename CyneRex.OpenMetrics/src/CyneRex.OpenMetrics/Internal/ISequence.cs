@@ -1,4 +1,0 @@
-internal interface ISequence<T0> : IStateHolder
-{
-    IValueSource<T0> GetEnumerator();
-}

@@ -1,4 +1,0 @@
-internal interface IStateHolder
-{
-    IStateNode GetState();
-}

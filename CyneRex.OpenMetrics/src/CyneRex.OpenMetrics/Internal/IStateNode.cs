@@ -1,8 +1,0 @@
-internal interface IStateNode
-{
-    bool IsActive();
-
-    object ReadValue();
-
-    void Reset();
-}

@@ -1,4 +1,0 @@
-internal interface IValueSource<T0> : IStateNode, IRefreshable
-{
-    new T0 ReadValue();
-}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Management;
@@ -59,13 +60,14 @@ public sealed class HardwareProbeTests
     [Fact]
     public void IniDocumentsKeepSectionsValuesAndInlineComments()
     {
-        var text = "; leading comment\r\n\r\n[first]\r\nname = plain value ; note\r\nquoted = \"  spaced  \"\r\n  indented=x\n[second]\nempty =\n";
+        var text = "; leading comment\r\n\r\n[first]\r\nname = plain value ; note\r\nquoted = \"  spaced  \"\r\nsemi = \"a;b\" ; note\r\n  indented=x\n[second]\nempty =\n";
         var document = new HardwareProbe.ConfigSource(new StringReader(text));
 
         var first = document.GetSection("first");
         Assert.Equal("plain value", first.GetValue("name"));
         Assert.Equal("note", first.GetComment("name"));
         Assert.Equal("  spaced  ", first.GetValue("quoted"));
+        Assert.Equal("a;b", first.GetValue("semi"));
         Assert.Equal("x", first.GetValue("indented"));
         Assert.Equal("", document.GetSection("second").GetValue("empty"));
         Assert.Null(document.GetSection("third"));
@@ -76,6 +78,25 @@ public sealed class HardwareProbeTests
         Assert.Equal("  spaced  ", reloaded.GetSection("first").GetValue("quoted"));
         Assert.Equal("note", reloaded.GetSection("first").GetComment("name"));
         Assert.Equal(new[] { "first", "second" }, reloaded.Sections().Cast<HardwareProbe.ReportSection>().Select(s => s.Name));
+    }
+
+    [Fact]
+    public void IniReaderEndsAtTheLastValueAndKeepsTheOrderOfKeys()
+    {
+        var reader = new HardwareProbe.CsvReader(new StringReader("k = a\\  ; note\n  "));
+        reader.SetTrimValues(true);
+        Assert.True(reader.ReadCell());
+        Assert.Equal("a\\", reader.Value());
+        Assert.Equal("note", reader.Comment());
+        Assert.False(reader.ReadCell());
+
+        var values = new HardwareProbe.OrderedDictionary();
+        foreach (var key in new[] { "z", "a", "m", "b", "y" })
+            values.Add(key, key);
+        values.Remove("missing");
+        var entries = new DictionaryEntry[5];
+        values.CopyTo(entries, 0);
+        Assert.Equal("zamby", string.Concat(entries.Select(e => e.Key)));
     }
 
     [Fact]

@@ -66,8 +66,14 @@ namespace HardwareInfo
             ConfigSource source = (ConfigSource)GetLinkedObject();
             byte[] data = (byte[])ProcessCustomObject(source);
             FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
-            WriteStream(fileStream, data, 0, data.Length);
-            fileStream.Close();
+            try
+            {
+                WriteStream(fileStream, data, 0, data.Length);
+            }
+            finally
+            {
+                fileStream.Close();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

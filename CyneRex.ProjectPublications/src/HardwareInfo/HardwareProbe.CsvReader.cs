@@ -249,7 +249,7 @@ namespace HardwareInfo
           case '\r':
           case ' ':
             SkipWhitespace();
-            ParseField();
+            result = ParseField();
             break;
           case '[':
             ParseSection();
@@ -358,8 +358,9 @@ namespace HardwareInfo
               continue;
             }
             rawBuffer.Append(escape.ToString());
+            c = Peek();
           }
-          if ((hasHeader && IsCommentChar(c)) || IsLineEnd(c))
+          if ((hasHeader && !quoted && IsCommentChar(c)) || IsLineEnd(c))
           {
             break;
           }

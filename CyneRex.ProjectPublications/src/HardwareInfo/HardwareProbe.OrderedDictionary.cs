@@ -261,10 +261,10 @@ namespace HardwareInfo
       public bool Contains(object e) => HardwareProbe.OrderedDictionary.HashtableContains((object) this.keyIndex, e);
 
       [MethodImpl(MethodImplOptions.NoInlining)]
-      public void CopyTo(System.Array e, int o) => this.keyIndex.CopyTo(e, o);
+      public void CopyTo(System.Array e, int o) => this.entries.CopyTo(e, o);
 
       [MethodImpl(MethodImplOptions.NoInlining)]
-      public void CopyTo2(DictionaryEntry[] e, int o) => this.keyIndex.CopyTo((System.Array) e, o);
+      public void CopyTo2(DictionaryEntry[] e, int o) => this.entries.CopyTo((System.Array) e, o);
 
       [MethodImpl(MethodImplOptions.NoInlining)]
       public void InsertAt(int e, object o, object @as)
@@ -279,6 +279,8 @@ namespace HardwareInfo
       [MethodImpl(MethodImplOptions.NoInlining)]
       public void Remove(object e)
       {
+        if (!HardwareProbe.OrderedDictionary.HashtableContains((object) this.keyIndex, e))
+          return;
         HardwareProbe.OrderedDictionary.RemoveFromHashtable((object) this.keyIndex, e);
         this.entries.RemoveAt(this.IndexOfKey(e));
       }

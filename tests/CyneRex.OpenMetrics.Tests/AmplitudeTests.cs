@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -9,6 +11,8 @@ using CyneRex.OpenMetrics.Amplitude;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Http;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json.Linq;
 using Stubs;
 using Xunit;
@@ -50,15 +54,27 @@ internal static class Wait
     }
 }
 
+/// <summary>The host's log lines, as its formatter renders them.</summary>
+internal sealed class LogLines : ILoggerProvider, ILogger
+{
+    public readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
+    public ILogger CreateLogger(string categoryName) => this;
+    public IDisposable BeginScope<TState>(TState state) => null;
+    public bool IsEnabled(LogLevel logLevel) => true;
+    public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter) => Lines.Enqueue(formatter(state, exception));
+    public void Dispose() { }
+}
+
 // The queue, the daily counter file and the flush service are shared, so these run one after another.
 public sealed class AmplitudeTests : IDisposable
 {
     private readonly MetricsServer server = new MetricsServer(Wait.FreePort());
     private IHost host;
+    private readonly LogLines logs = new LogLines();
 
     private IAmplitudeProducer Start(int maxErrors = 30, int maxPerDay = 120, int errorDelaySeconds = 30, int counter = 0)
     {
-        host = Host.CreateDefaultBuilder().ConfigureServices(services =>
+        host = Host.CreateDefaultBuilder().ConfigureLogging(l => l.AddProvider(logs)).ConfigureServices(services =>
         {
             services.AddSingleton<IAmplitudeStaticInfo, StaticInfo>();
             services.UseAmplitudeMetricsServices();
@@ -124,6 +140,36 @@ public sealed class AmplitudeTests : IDisposable
         Thread.Sleep(2500);
         Assert.Equal(new[] { "Event0", "Event1" }, Events.Select(e => e.Split(' ')[2]));
         Assert.Equal(5, host.Services.GetRequiredService<SharedCounterFile>().LoadCount());
+        Assert.Contains("Exceeded the daily limit if sending metrics 5", logs.Lines);
+    }
+
+    [Fact]
+    public void CounterIsKeptWhenAnotherHolderKeepsItsLockTooLong()
+    {
+        var counter = new SharedCounterFile(NullLogger<MetricsFlushService>.Instance);
+        var name = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CyneRex", "CyneRex.OpenMetrics.Redist", "Amplitude", "AmplitudeCounter.data").Replace(@"\", string.Empty);
+        using var held = new ManualResetEventSlim();
+        using var release = new ManualResetEventSlim();
+        var holder = new Thread(() =>
+        {
+            using var mutex = new Mutex(false, name);
+            mutex.WaitOne();
+            held.Set();
+            release.Wait();
+            mutex.ReleaseMutex();
+        });
+        holder.Start();
+        held.Wait();
+        try
+        {
+            counter.SaveCount(7);
+            Assert.Equal(7, counter.LoadCount());
+        }
+        finally
+        {
+            release.Set();
+            holder.Join();
+        }
     }
 
     [Fact]
@@ -142,6 +188,7 @@ public sealed class AmplitudeTests : IDisposable
         producer.SendMessage("Third", null);
         Thread.Sleep(4000);
         Assert.Equal(2, Events.Length);
+        Assert.Contains("Amplitude service stopped after 2 consecutive errors", logs.Lines);
     }
 
     public void Dispose()

@@ -103,7 +103,7 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
                 if (consecutiveErrors >= maxErrors)
                 {
                     eventQueue.Disable();
-                    logger.LogError(ex, "Amplitude service stopped after {max} consecutive errors");
+                    logger.LogError(ex, "Amplitude service stopped after {max} consecutive errors", maxErrors);
                     await StopAsync(CancellationToken.None);
                 }
             }
@@ -141,7 +141,7 @@ internal sealed class MetricsFlushService : IHostedService, IDisposable
                 remainingToday += limited.Length;
                 stateStore.SaveCount(remainingToday);
                 if (remainingToday >= maxPerDay)
-                    logger.LogError("Exceeded the daily limit if sending metrics {maxPerDay}");
+                    logger.LogError("Exceeded the daily limit if sending metrics {maxPerDay}", maxPerDay);
                 return unlimited.Concat(limited);
             }
         }

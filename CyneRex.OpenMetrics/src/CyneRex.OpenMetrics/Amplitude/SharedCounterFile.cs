@@ -88,9 +88,10 @@ internal sealed class SharedCounterFile
     private void WriteCount(int value)
     {
         using var mtx = new Mutex(false, mutexName);
+        bool owned = false;
         try
         {
-            mtx.WaitOne(1_000);
+            owned = mtx.WaitOne(1_000);
 
             using (var mm = MemoryMappedFile.CreateFromFile(
                               filePath, FileMode.OpenOrCreate, StringResolver.ResolveString(1648622592), 4,
@@ -105,15 +106,17 @@ internal sealed class SharedCounterFile
         }
         finally
         {
-            mtx.ReleaseMutex();
+            if (owned)
+                mtx.ReleaseMutex();
         }
     }
     private int ReadCount()
     {
         using var mtx = new Mutex(false, mutexName);
+        bool owned = false;
         try
         {
-            mtx.WaitOne(1_000);
+            owned = mtx.WaitOne(1_000);
             using var mm = MemoryMappedFile.CreateFromFile(
                               filePath, FileMode.OpenOrCreate, StringResolver.ResolveString(1648622592), 4,
                               MemoryMappedFileAccess.ReadWrite);
@@ -122,7 +125,8 @@ internal sealed class SharedCounterFile
         }
         finally
         {
-            mtx.ReleaseMutex();
+            if (owned)
+                mtx.ReleaseMutex();
         }
     }
 }

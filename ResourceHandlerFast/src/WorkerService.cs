@@ -85,8 +85,10 @@ internal sealed class WorkerService : IHttpExecutorWorker, IWcfService
 		{
 			_channelFactory.Service.ConnectToWorker(_fullHostAddress);
 		}
-		catch
+		catch (Exception e)
 		{
+			_logger.Debug(e, "Unable to connect to HttpExecutorHost");
+			Process.GetCurrentProcess().Kill();
 		}
 	}
 

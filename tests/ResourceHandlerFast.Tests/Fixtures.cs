@@ -35,7 +35,13 @@ public sealed class TestHost : IHttpExecutorHost
 	public readonly ConcurrentDictionary<Guid, TaskCompletionSource<Result>> Results = new ConcurrentDictionary<Guid, TaskCompletionSource<Result>>();
 	public readonly ConcurrentQueue<string> Traffic = new ConcurrentQueue<string>();
 
-	public void ConnectToWorker(string workerAddress) => Workers.Add(workerAddress);
+	/// <summary>Takes the worker's address; refuses a worker started with memory usage 13.</summary>
+	public void ConnectToWorker(string workerAddress)
+	{
+		if (workerAddress.Contains("/13/"))
+			throw new InvalidOperationException("refused");
+		Workers.Add(workerAddress);
+	}
 
 	public void SetResult(Guid requestId, string responseText, byte[] responseBytes, int statusCode, bool isCached, string contentType, string finalUrl, byte[] cookieData)
 		=> Expect(requestId).TrySetResult(new Result { Text = responseText, Bytes = responseBytes, Status = statusCode, TimeoutExpired = isCached, Cookie = contentType, Error = finalUrl, CookieData = cookieData });

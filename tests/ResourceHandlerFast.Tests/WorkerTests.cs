@@ -37,6 +37,17 @@ public sealed class WorkerTests
 		channel.Dispose();
 	}
 
+	[Fact]
+	public void WorkerProcessEndsWhenTheHostRefusesIt()
+	{
+		_ = Worker.Address;
+		using var owner = Process.Start("sleep", "60");
+		using var worker = Process.Start("mono", $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ResourceHandlerFast.exe")}\" {owner.Id} {Worker.HostAddress} 13");
+
+		Assert.True(worker.WaitForExit(20000), "the worker ends when the host refuses it");
+		owner.Kill();
+	}
+
 	[Theory]
 	[InlineData(HttpClientSettings.ChilkatHttpClient)]
 	[InlineData(HttpClientSettings.ZennoHttpClient)]
@@ -155,6 +166,16 @@ public sealed class ExecutorRuleTests
 		var downloads = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 		var result = Worker.Execute(client, Request("typed", ResponceType.ToFile, downloads));
 		Assert.Equal(Path.Combine(downloads, "typed.pdf"), result.Text);
+	}
+
+	[Theory]
+	[InlineData(HttpClientSettings.ChilkatHttpClient)]
+	[InlineData(HttpClientSettings.ZennoHttpClient)]
+	public void FileNameFromTheUrlHasNoLineBreaks(HttpClientSettings client)
+	{
+		var downloads = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+		var result = Worker.Execute(client, Request("line%0Dbreak", ResponceType.ToFile, downloads));
+		Assert.Equal(Path.Combine(downloads, "linebreak"), result.Text);
 	}
 
 	[Theory]

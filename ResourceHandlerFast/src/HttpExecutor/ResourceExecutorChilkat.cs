@@ -286,7 +286,8 @@ namespace HttpExecutor
 					.Replace(StringDecoder.GetString(1043645570), string.Empty)
 					.Replace(StringDecoder.GetString(1043648210), string.Empty)
 					.Replace(StringDecoder.GetString(1043648226), string.Empty)
-					.Replace(StringDecoder.GetString(1043648218), string.Empty);
+					.Replace(StringDecoder.GetString(1043648218), string.Empty)
+					.Replace("\r", string.Empty);
 			}
 
 			private string GenerateFilePathHTML()
@@ -373,11 +374,11 @@ namespace HttpExecutor
 						fileNameFromUrl = Data.TargetAddress;
 					}
 
-					fileNameFromUrl = RemoveForbiddenChars(HttpUtility.UrlDecode(fileNameFromUrl));
 					if (defaultFileName == StringDecoder.GetString(1043647100))
 					{
 						fileNameFromUrl = fileNameFromUrl.Replace(StringDecoder.GetString(1043645804), string.Empty);
 					}
+					fileNameFromUrl = RemoveForbiddenChars(HttpUtility.UrlDecode(fileNameFromUrl));
 
 					if (!fileNameFromUrl.Contains(StringDecoder.GetString(1043645804)) || isFromString)
 					{

@@ -282,7 +282,7 @@ namespace HttpExecutor
 
             private string RemoveForbiddenChars(string fileName)
             {
-                return fileName.Replace("\\", string.Empty).Replace("/", string.Empty).Replace("\"", string.Empty).Replace(":", string.Empty).Replace("*", string.Empty).Replace("?", string.Empty).Replace("<", string.Empty).Replace(">", string.Empty).Replace("|", string.Empty).Replace("\t", string.Empty).Replace("\r\n\r\n", string.Empty).Replace("\n", string.Empty);
+                return fileName.Replace("\\", string.Empty).Replace("/", string.Empty).Replace("\"", string.Empty).Replace(":", string.Empty).Replace("*", string.Empty).Replace("?", string.Empty).Replace("<", string.Empty).Replace(">", string.Empty).Replace("|", string.Empty).Replace("\t", string.Empty).Replace("\r\n\r\n", string.Empty).Replace("\n", string.Empty).Replace("\r", string.Empty);
             }
 
             private string GenerateFilePathHTML()
@@ -356,11 +356,11 @@ namespace HttpExecutor
                     {
                         fileNameFromUrl = Data.TargetAddress;
                     }
-                    fileNameFromUrl = RemoveForbiddenChars(System.Web.HttpUtility.UrlDecode(fileNameFromUrl));
                     if (defaultFileName == "/")
                     {
                         fileNameFromUrl = fileNameFromUrl.Replace("https://", string.Empty);
                     }
+                    fileNameFromUrl = RemoveForbiddenChars(System.Web.HttpUtility.UrlDecode(fileNameFromUrl));
                     if (!fileNameFromUrl.Contains("https://") || forceDefaultName)
                     {
                         fileNameFromUrl += extension;

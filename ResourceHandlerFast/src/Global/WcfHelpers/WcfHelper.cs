@@ -58,6 +58,8 @@ namespace Global.WcfHelpers
 				{
 					if (_channel == null || ((ICommunicationObject)_channel).State != CommunicationState.Opened)
 					{
+						if (_channel != null)
+							((ICommunicationObject)_channel).Abort();
 						_channel = _factory.CreateChannel();
 						((IContextChannel)_channel).OperationTimeout = _operationTimeout;
 						((ICommunicationObject)_channel).Open();

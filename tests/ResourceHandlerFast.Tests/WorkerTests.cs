@@ -161,21 +161,12 @@ public sealed class ExecutorRuleTests
 	[Theory]
 	[InlineData(HttpClientSettings.ChilkatHttpClient)]
 	[InlineData(HttpClientSettings.ZennoHttpClient)]
-	public void FileNameComesFromContentTypeWhenNotDisposed(HttpClientSettings client)
+	public void FileNameComesFromContentTypeOrAddressWhenNotDisposed(HttpClientSettings client)
 	{
 		var downloads = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 		var result = Worker.Execute(client, Request("typed", ResponceType.ToFile, downloads));
 		Assert.Equal(Path.Combine(downloads, "typed.pdf"), result.Text);
-	}
-
-	[Theory]
-	[InlineData(HttpClientSettings.ChilkatHttpClient)]
-	[InlineData(HttpClientSettings.ZennoHttpClient)]
-	public void FileNameFromTheUrlHasNoLineBreaks(HttpClientSettings client)
-	{
-		var downloads = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-		var result = Worker.Execute(client, Request("line%0Dbreak", ResponceType.ToFile, downloads));
-		Assert.Equal(Path.Combine(downloads, "linebreak"), result.Text);
+		Assert.Equal(Path.Combine(downloads, "linebreak"), Worker.Execute(client, Request("line%0Dbreak", ResponceType.ToFile, downloads)).Text);
 	}
 
 	[Theory]

@@ -147,7 +147,7 @@ public sealed class AmplitudeTests : IDisposable
     public void CounterIsKeptWhenAnotherHolderKeepsItsLockTooLong()
     {
         var counter = new SharedCounterFile(NullLogger<MetricsFlushService>.Instance);
-        var name = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CyneRex", "CyneRex.OpenMetrics.Redist", "Amplitude", "AmplitudeCounter.data").Replace(@"\", string.Empty);
+        var name = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CyneRex", "CyneRex.OpenMetrics.Redist", StringResolver.ResolveString(1648622696), "AmplitudeCounter.data").Replace(@"\", string.Empty);
         using var held = new ManualResetEventSlim();
         using var release = new ManualResetEventSlim();
         var holder = new Thread(() =>
